@@ -1,0 +1,77 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+public class PurchaseLogger : Singleton<PurchaseLogger>, DataAPI.DataListener
+{
+
+	void Start () {
+
+	}
+
+    public void AddPurchasedItem(string uuid, string receiptRawData, string storeItemKey, float price)
+    {
+        string transactionId = GetTransactionId(receiptRawData);
+        if (transactionId == null) {
+            return;
+        }
+
+        Hashtable data = new Hashtable();
+        data.Add("transaction_id", transactionId);
+        data.Add("transaction_raw", receiptRawData);
+        data.Add(UserData.UUID.Key, uuid);
+        data.Add("store_item_key", storeItemKey);
+        data.Add("price", price);
+
+        DataAPI.AddPurchasedItem(this, data, transactionId, uuid);
+    }
+
+    public string GetTransactionId(string data)
+    {
+        string json = ConvertToJsonFormat(data);
+        if (json == null) {
+            return null;
+        }
+
+        bool success = false;
+        Hashtable jsonData = (Hashtable)JSON.JsonDecode(json, ref success);
+
+        string key = "purchase-info";
+        if (success && jsonData.ContainsKey(key)) {
+            string value = Util.Base64Decode(jsonData[key].ToString().Trim());
+
+            string json2 = ConvertToJsonFormat(value);
+            if(json2 == null) {
+                return null;
+            }
+            success = false;
+            Hashtable jsonData2 = (Hashtable)JSON.JsonDecode(json2, ref success);
+
+            if (success && jsonData2.ContainsKey("transaction-id")) {
+                string transactionId = jsonData2["transaction-id"].ToString().Trim();
+                string prefix = string.Empty;
+				prefix = "android-";
+                transactionId = prefix + transactionId;
+
+                return transactionId;
+            }
+        }
+        return null;
+    }
+
+    public string ConvertToJsonFormat(string rawData)
+    {
+        try {
+			string output = rawData;
+
+            return output;
+        }catch (Exception) {
+            return string.Empty;
+        }
+    }
+
+    public void OnDataReceive(DataAPI.ActionType action, int status, string data)
+    {
+       
+    }
+}
