@@ -5,7 +5,7 @@ public class GameInit : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-			
+		Singleton<InitServices>.Instance.LoadService();
 	}
 	
 }

@@ -155,7 +155,8 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
 
     private void ShareLink()
     {
-
+        string message = string.Format(Strings.Get(Strings.Key.MSG_REFERRAL_POST_FB), (int)Settings.ReferralBonus.Value, Util.GetReferralLink());
+        NativeUtil.FBPostImage(message, string.Empty, string.Empty, string.Empty);
     }
 
     #region DataAPI.DataListener Members...

@@ -6,22 +6,22 @@ public class StoreItem
 
     #region Predefined structure keys
 
-    private DataField _IncludeRemoveAds = new DataField("include_remove_ads", false); 
-    private DataField _IsActive = new DataField("is_active", true); 
-    private DataField _IsTop = new DataField("is_top", false); 
-    private DataField _Key = new DataField("key", string.Empty); 
-    private DataField _Name = new DataField("name", string.Empty); 
-    private DataField _Price = new DataField("price", 0.0f); 
-    private DataField _PromoKey = new DataField("promo_key", string.Empty); 
-    private DataField _PromoPrice = new DataField("promo_price", 0.0f); 
-    private DataField _PromoQuantity = new DataField("promo_quantity", 0); 
-    private DataField _PromoStatus = new DataField("promo_status", false); 
-    private DataField _PromoFrom = new DataField("promo_from", string.Empty); 
-    private DataField _Promoto = new DataField("promo_to", string.Empty); 
-    private DataField _Quantity = new DataField("quantity", 0); 
-    private DataField _ResourceURI = new DataField("resource_uri", string.Empty); 
-    private DataField _Unit = new DataField("unit", string.Empty);
-    private DataField _Consumable = new DataField("is_consumable", true);
+    private DataField _IncludeRemoveAds = new DataField("include_remove_ads", false, true); 
+    private DataField _IsActive = new DataField("is_active", true, true); 
+    private DataField _IsTop = new DataField("is_top", false, true); 
+    private DataField _Key = new DataField("key", string.Empty, true); 
+    private DataField _Name = new DataField("name", string.Empty, true); 
+    private DataField _Price = new DataField("price", 0.0f, true); 
+    private DataField _PromoKey = new DataField("promo_key", string.Empty, true); 
+    private DataField _PromoPrice = new DataField("promo_price", 0.0f, true); 
+    private DataField _PromoQuantity = new DataField("promo_quantity", 0, true); 
+    private DataField _PromoStatus = new DataField("promo_status", false, true); 
+    private DataField _PromoFrom = new DataField("promo_from", string.Empty, true); 
+    private DataField _Promoto = new DataField("promo_to", string.Empty, true); 
+    private DataField _Quantity = new DataField("quantity", 0, true); 
+    private DataField _ResourceURI = new DataField("resource_uri", string.Empty, true); 
+    private DataField _Unit = new DataField("unit", string.Empty, true);
+    private DataField _Consumable = new DataField("is_consumable", true, true);
 
     #endregion
 

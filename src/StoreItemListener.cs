@@ -122,17 +122,17 @@ public class StoreItemListener : MonoBehaviour
                 break;
             case "IncreaseSpeed":
                 // At level 5 or above this returns early, so the store screen is not reloaded.
-                if (UserData.SpeedIncreaseLevel.Value >= 5)
+                if ((int)UserData.SpeedIncreaseLevel.Value >= 5)
                     return;
                 GameManager.instance.upgradePowerUp(PowerUpTypes.SpeedIncrease);
                 break;
             case "X2Coin":
-                if (UserData.DoubleCoinLevel.Value >= 5)
+                if ((int)UserData.DoubleCoinLevel.Value >= 5)
                     return;
                 GameManager.instance.upgradePowerUp(PowerUpTypes.DoubleCoin);
                 break;
             case "CoinMagnet":
-                if (UserData.CoinMagnetLevel.Value >= 5)
+                if ((int)UserData.CoinMagnetLevel.Value >= 5)
                     return;
                 GameManager.instance.upgradePowerUp(PowerUpTypes.CoinMagnet);
                 break;

@@ -366,6 +366,7 @@ public class Util
 		string link = null;
 		if(uuid.Length >= 8){
 			string code = uuid.Substring (0, 8);
+			link = Settings.PublicDomain.Value + string.Format (API.Referral.REFERRAL_PATTERN, code);
 		}
 		Debug.Log ("Referral link:" + link);
 		return link;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameCenter : Singleton<GameCenter>
+{
+    public void ShowLeaderBoard()
+    {
+        Social.ShowLeaderboardUI();
+    }
+}

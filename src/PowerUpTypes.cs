@@ -1,0 +1,6 @@
+public enum PowerUpTypes
+{
+    SpeedIncrease,
+    DoubleCoin,
+    CoinMagnet
+}
