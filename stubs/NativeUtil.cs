@@ -9,13 +9,13 @@ using UnityEngine;
 
 public static class NativeUtil
 {
-    class Dialog
+    internal class Dialog
     {
         public string[] callbacks;
         public string objectName;
     }
 
-    static readonly Stack<Dialog> dialogs = new Stack<Dialog>();
+    internal static readonly Stack<Dialog> dialogs = new Stack<Dialog>();
     internal static bool networkAvailable = true;
 
     internal static string Clipboard { get; private set; }

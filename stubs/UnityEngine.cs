@@ -704,7 +704,8 @@ namespace UnityEngine
         /// <summary>Destroys every object, for a fresh world.</summary>
         public static void Reset()
         {
-            objects.Clear();
+            foreach (GameObject go in objects.ToList())
+                Remove(go);
             coroutines.Clear();
             endOfFrame.Clear();
             toDestroy.Clear();
