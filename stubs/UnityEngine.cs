@@ -128,6 +128,8 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, params object[] args)
         {
+            if (!activeInHierarchy)
+                return;
             foreach (Component c in components.ToArray())
                 Engine.Call(c, methodName, args);
         }
@@ -411,7 +413,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
+        internal static float time;
     }
 
     public static class Screen
@@ -586,7 +588,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Prefs[key] = value; }
         public static void SetString(string key, string value) { Prefs[key] = value; }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); }
         public static void DeleteAll() { Prefs.Clear(); }
 
         public static void Save()
@@ -694,11 +695,6 @@ namespace UnityEngine
         public static void SendPause(bool paused)
         {
             Broadcast("OnApplicationPause", paused);
-        }
-
-        public static void SendFocus(bool focused)
-        {
-            Broadcast("OnApplicationFocus", focused);
         }
 
         /// <summary>Destroys every object, for a fresh world.</summary>
