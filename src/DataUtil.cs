@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
-using UnityEngine;
 
 /// <summary>
 /// The user's table, the request signature and the checks that decide when a sync may run.

@@ -165,6 +165,16 @@ public class GameTests : World
     }
 
     [Theory]
+    [InlineData(2)]
+    [InlineData(7)]
+    public void OtherAcceptedCasesMarkTheUserSynced(int userCase)
+    {
+        Answer("PUT/v1/horse-adv/stat/_", "{\"case\": " + userCase + "}");
+        Start();
+        Assert.True((bool)UserData.Sync.Value);
+    }
+
+    [Theory]
     [InlineData(3)]
     [InlineData(5)]
     public void LinkCasesStoreTheSignedInId(int userCase)
