@@ -105,11 +105,18 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            T component = (T)Activator.CreateInstance(typeof(T));
-            component.gameObject = this;
-            components.Add(component);
+            T component = (T)Attach(typeof(T));
             if (activeInHierarchy)
                 Engine.Enable(component);
+            return component;
+        }
+
+        // Registers a new component of that type on this object, without waking it.
+        internal Component Attach(Type type)
+        {
+            Component component = (Component)Activator.CreateInstance(type);
+            component.gameObject = this;
+            components.Add(component);
             return component;
         }
 
@@ -886,12 +893,7 @@ namespace UnityEngine
             map[original] = copy;
             map[original.transform] = copy.transform;
             foreach (Component c in original.components.Skip(1))
-            {
-                Component clone = (Component)Activator.CreateInstance(c.GetType());
-                clone.gameObject = copy;
-                copy.components.Add(clone);
-                map[c] = clone;
-            }
+                map[c] = copy.Attach(c.GetType());
             foreach (Transform child in original.transform.children)
             {
                 Transform childCopy = CloneTree(child.gameObject, map).transform;
