@@ -106,7 +106,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
         if (installedReferral)
         {
             // The message format receives reward as {0} and count as {1}.
-            string message = string.Format(Strings.Get("title_installed_referral_reward"), reward, count);
+            string message = string.Format(Strings.Get("msg_installed_referral_reward"), reward, count);
             string title = Strings.Get("title_installed_referral_reward");
             NativeUtil.ShowDialog(title, message);
         }

@@ -79,10 +79,7 @@ public static class Strings
 		public const string MSG_SEND_REFERRAL = "msg_send_referral";
 
 		public const string TITLE_INSTALLED_REFERRAL_REWARD = "title_installed_referral_reward";
-		/// <summary>
-		/// Has the same value as the title key above it.
-		/// </summary>
-		public const string MSG_INSTALLED_REFERRAL_REWARD = "title_installed_referral_reward";
+		public const string MSG_INSTALLED_REFERRAL_REWARD = "msg_installed_referral_reward";
 		
 		public const string TITLE_CHECK_NETWORK_STATE = "title_check_network_state";
 		public const string MSG_CHECK_NETWORK_STATE = "msg_check_network_state";

@@ -75,9 +75,9 @@ public class Util
 	private static List<string> ListWrongVersion()
 	{
 		List<string> listWrongVersion = new List<string>();
-		// Split never returns null or an empty array, so a blank setting gives one empty entry; it
-		// can only match an empty current version.
-		string[] arrWrongVersion = Settings.WrongVersions.Value.ToString().Split (',');
+		// Empty entries are dropped, so a blank setting gives an empty list and an empty current
+		// version matches nothing.
+		string[] arrWrongVersion = Settings.WrongVersions.Value.ToString().Split (new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
 		if (arrWrongVersion!=null && arrWrongVersion.Length>0) 
 		{
 			listWrongVersion = new List<string>(arrWrongVersion);
@@ -152,15 +152,14 @@ public class Util
 	/// ////////////////
 
 	/// <summary>
-	/// Gets the local lime.
+	/// Gets the UTC time.
 	/// </summary>
-	/// <returns>The local lime.</returns>
+	/// <returns>The UTC time, in seconds since 1970.</returns>
 	public static int GetCurrentSecondTime()
 	{
 		DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-		// DateTime.Now is local time while the epoch is UTC, so the result is shifted by the
-		// device's UTC offset. It overflows Int32 after the year 2038.
-		return Convert.ToInt32((DateTime.Now - epochStart).TotalSeconds);
+		// It overflows Int32 after the year 2038.
+		return Convert.ToInt32((DateTime.UtcNow - epochStart).TotalSeconds);
 	}
 	/// <summary>
 	/// Increases the play count times.

@@ -22,8 +22,13 @@ public static class UniRatePlugin
     {
     }
 
+    // Set by a test's own call: the plugin throws, as it does where its Android part is missing.
+    internal static bool fails;
+
     public static string GetApplicationVersion()
     {
+        if (fails)
+            throw new InvalidOperationException("The application version is not available");
         return Environment.GetEnvironmentVariable("APP_VERSION") ?? "1.0";
     }
 

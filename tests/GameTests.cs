@@ -269,6 +269,7 @@ public class GameTests : World
         Answer("GET/v1/horse-adv/referral/consumer", "{\"status\": \"success\"}");
         Start();
         Assert.Contains("You got 300 coins for 3 friends who joined.", Output);
+        Assert.Contains("[Dialog] Welcome bonus\nYou got 100 coins for joining through a friend.", Output);
         Assert.Equal(400, UserData.Coins.Value);
 
         NewRun();

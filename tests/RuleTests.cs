@@ -11,9 +11,11 @@ public class RuleTests : World, DataAPI.DataListener
     [InlineData("1.3", "1.2", "", false)]
     [InlineData("1.x", "1.5", "", false)]
     [InlineData("1.2", "", "1.1,1.2", true)]
+    [InlineData(null, "", "", false)]
     public void AnUpdateIsDueBelowTheMinimumOrOnAWrongVersion(string current, string min, string wrong, bool due)
     {
         Environment.SetEnvironmentVariable("APP_VERSION", current);
+        UniRatePlugin.fails = current == null;
         Settings.MinVersion.Value = min;
         Settings.WrongVersions.Value = wrong;
         Assert.Equal(due, Util.NewUpdateAvailable());

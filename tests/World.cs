@@ -50,6 +50,7 @@ public abstract class World : IDisposable
     {
         Engine.Reset();
         Environment.SetEnvironmentVariable("APP_VERSION", null);
+        UniRatePlugin.fails = false;
     }
 
     /// <summary>Ends this run of the game; a later Start is the next run, with the same PlayerPrefs.</summary>
