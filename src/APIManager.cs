@@ -84,6 +84,7 @@ public class DataAPI
     {
         string URL = GetUrl(API.User.GET_SETTINGS);
         HTTP.Request request = GetHttpRequest("get", URL, GetHeader(uuid));
+        if (request == null) { Callback(null, ActionType.GetSettings, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.GetSettings, callback); }
         );
@@ -93,6 +94,7 @@ public class DataAPI
     {
         string URL = GetUrl(API.Referral.GET_INSTALLED_REFERRAL_PATTERN, uuid);
         HTTP.Request request = GetHttpRequest("get", URL, GetHeader(uuid));
+        if (request == null) { Callback(null, ActionType.GetInstalledReferal, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.GetInstalledReferal, callback); }
         );
@@ -102,6 +104,7 @@ public class DataAPI
     {
         string URL = GetUrl(API.Referral.GET_RECEIVE_REFERRAL_PATTERN, uuid);
         HTTP.Request request = GetHttpRequest("get", URL, GetHeader(uuid));
+        if (request == null) { Callback(null, ActionType.GetReceiveReferral, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.GetReceiveReferral, callback); }
         );
@@ -112,6 +115,7 @@ public class DataAPI
         string URL = GetUrl(API.User.UPDATE_USER, uuid);
         Debug.Log(URL);
         HTTP.Request request = GetHttpRequest("put", URL, GetHeader(uuid), mData);
+        if (request == null) { Callback(null, ActionType.UpdateUser, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.UpdateUser, callback); }
         );
@@ -121,6 +125,7 @@ public class DataAPI
     {
         string URL = GetUrl(API.IAP.GET_IAP_ITEMS_PATTERN);
         HTTP.Request request = GetHttpRequest("get", URL, GetHeader(uuid));
+        if (request == null) { Callback(null, ActionType.GetIAPItems, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.GetIAPItems, callback); }
         );
@@ -132,6 +137,7 @@ public class DataAPI
         // user uuid.
         string URL = GetUrl(API.IAP.ADD_PURCHASED_ITEM_PATTERN, receiptId);
         HTTP.Request request = GetHttpRequest("put", URL, GetHeader(uuid), mData);
+        if (request == null) { Callback(null, ActionType.AddPurchasedItem, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.AddPurchasedItem, callback); }
         );
@@ -146,6 +152,7 @@ public class DataAPI
         string URL = API.APIConfig.GET_API_CONFIG_URL;
         Hashtable header = API.APIConfig.Header;
         HTTP.Request request = GetHttpRequest("get", URL, header);
+        if (request == null) { Callback(null, ActionType.GetAPIConfig, callback); return; }
         request.Send(
             (_request) => { Callback(_request, ActionType.GetAPIConfig, callback); }
         );

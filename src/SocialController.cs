@@ -67,6 +67,7 @@ public class SocialController : Singleton<SocialController>
         screenShot.ReadPixels(new Rect(paddingLeft, 0, scaledWidht, height), 0, 0);
         screenShot.Apply();
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
 
         if(type == SocialType.FB) {
             string encodeMedia = Convert.ToBase64String(bytes);

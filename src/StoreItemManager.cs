@@ -41,7 +41,7 @@ public class StoreItemManager : Singleton<StoreItemManager> {
 		while(spent < 2) {
 			scroll.RelativePosition = new Vector2(50, 75);
 			vertScrollbar.RelativePosition = new Vector2(960, 75);
-			spent += Time.deltaTime;
+			spent += 0.35f;
 			yield return new WaitForSeconds(0.35f);
 		}
     }

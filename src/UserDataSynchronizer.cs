@@ -337,18 +337,16 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                         string confirm1 = Strings.Get(Strings.Key.MSG_CONFIRM_LOGIN_USE_CASE6);
 
-                        confirm1 = string.Format(confirm1, nickname, 1);
-
-                        if (!UserData.UserName.ToString().Trim().Equals(string.Empty))
+                        if (!UserData.UserName.Value.ToString().Trim().Equals(string.Empty))
                         {
-                            userPath = "nickname " + UserData.UserName.ToString() + ", level " + UserData.Level.ToString();
+                            userPath = "nickname " + UserData.UserName.Value.ToString() + ", level " + UserData.Level.Value.ToString();
                         }
                         else
                         {
-                            userPath = "level " + UserData.Level.ToString();
+                            userPath = "level " + UserData.Level.Value.ToString();
                         }
 
-                        confirm1 = string.Format(confirm1, nickname, 1);
+                        confirm1 = string.Format(confirm1, nickname, userPath);
 
                         string bt1 = "Reset it";
                         string buttonUserData = "Reuse old data";
