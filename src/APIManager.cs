@@ -90,7 +90,7 @@ public class DataAPI
         );
     }
 
-    public static void GetInstalledReferreal(DataListener callback, string uuid)
+    public static void GetInstalledReferral(DataListener callback, string uuid)
     {
         string URL = GetUrl(API.Referral.GET_INSTALLED_REFERRAL_PATTERN, uuid);
         HTTP.Request request = GetHttpRequest("get", URL, GetHeader(uuid));

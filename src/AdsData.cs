@@ -8,47 +8,47 @@ public class AdsData
 	/// orphan counts already saved under it.
 	/// </summary>
 	public static readonly DataField NormalVungle = new DataField ("DataFiledormal_vungle", 0, false);
-	public static readonly DataField NormalSupperSonicAds = new DataField ("normal_supersonicads", 0, false);
+	public static readonly DataField NormalSuperSonicAds = new DataField ("normal_supersonicads", 0, false);
 
 	public static readonly DataField BonusUnityAds = new DataField ("bonus_unityads", 0, false);
 	public static readonly DataField BonusAdColony = new DataField ("bonus_adcolony", 0, false);
 	public static readonly DataField BonusAdVungle = new DataField ("bonus_vungle", 0, false);
-	public static readonly DataField BonusSupperSonicAds = new DataField ("bonus_supersonicads", 0, false);
+	public static readonly DataField BonusSuperSonicAds = new DataField ("bonus_supersonicads", 0, false);
 
 	public static readonly DataField TotalNormalUnityAds = new DataField ("total_normal_unityads", 0, false);
 	public static readonly DataField TotalNormalAdcolony = new DataField ("total_normal_adcolony", 0, false);
 	public static readonly DataField TotalNormalVungle = new DataField ("total_normal_vungle", 0, false);
-	public static readonly DataField TotalNormalSupperSonicAds = new DataField ("total_normal_supersonicads", 0, false);
+	public static readonly DataField TotalNormalSuperSonicAds = new DataField ("total_normal_supersonicads", 0, false);
 
 	public static readonly DataField TotalBonusUnityAds = new DataField ("total_bonus_unityads", 0, false);
 	public static readonly DataField TotalBonusAdColony = new DataField ("total_bonus_adcolony", 0, false);
 	public static readonly DataField TotalBonusAdVungle = new DataField ("total_bonus_vungle", 0, false);
-	public static readonly DataField TotalBonusSupperSonicAds = new DataField ("total_bonus_supersonicads", 0, false);
+	public static readonly DataField TotalBonusSuperSonicAds = new DataField ("total_bonus_supersonicads", 0, false);
 
 	/// <summary>
 	/// Lists every counter field so they can be processed together; any new field must be added
 	/// here too.
 	/// </summary>
-	public static readonly DataField[] DataFileds = {
+	public static readonly DataField[] DataFields = {
 		NormalUnityAds,
 		NormalAdcolony,
 		NormalVungle,
-		NormalSupperSonicAds,
+		NormalSuperSonicAds,
 
 		BonusUnityAds,
 		BonusAdColony,
 		BonusAdVungle,
-		BonusSupperSonicAds,
+		BonusSuperSonicAds,
 
 		TotalNormalUnityAds,
 		TotalNormalAdcolony,
 		TotalNormalVungle,
-		TotalNormalSupperSonicAds,
+		TotalNormalSuperSonicAds,
 
 		TotalBonusUnityAds,
 		TotalBonusAdColony,
 		TotalBonusAdVungle,
-		TotalBonusSupperSonicAds
+		TotalBonusSuperSonicAds
 	};
 
 	public static class PlayerPref

@@ -85,7 +85,7 @@ public class DataField
 	public override string ToString()
 	{
 		// The Value slot prints Key, not the value, so logging does not trigger a read.
-		return string.Format("[DataFiled: Key={0}, Type={1}, DefaultValue={2}, Value={3}]", Key, Type, DefaultValue, Type == null ? "Undefine" : Key);
+		return string.Format("[DataField: Key={0}, Type={1}, DefaultValue={2}, Value={3}]", Key, Type, DefaultValue, Type == null ? "Undefine" : Key);
 	}
 	
 	private object GetValue()

@@ -81,9 +81,9 @@ public class IAPDataSynchronizer : Singleton<IAPDataSynchronizer>, DataAPI.DataL
                     // table.
                     if (iapItemResponse.ContainsKey("objects"))
                     {
-                        string itemStatus =
+                        string storeItemsJson =
                             JSON.JsonEncode(iapItemResponse["objects"]);
-                        IAPUtil.StoreItemsRawData = itemStatus;
+                        IAPUtil.StoreItemsRawData = storeItemsJson;
                         OnSynchronizedComplete(true);  
 
                     }

@@ -61,10 +61,10 @@ public class IAPManager : Singleton<IAPManager>
         Debug.Log("Receipt: " + e.Receipt);
         Debug.Log(string.Format("{0} has now been purchased {1} times.", e.PurchasedItem.name, Unibiller.GetPurchaseCount(e.PurchasedItem)));
 
-        string storeItemkey = e.PurchasedItem.Id;
+        string storeItemKey = e.PurchasedItem.Id;
 
         string receipt = e.Receipt;
-        OnPurchasedComple(storeItemkey, receipt);
+        OnPurchasedComplete(storeItemKey, receipt);
     }
 
     void onCancelled(PurchasableItem item)
@@ -77,7 +77,7 @@ public class IAPManager : Singleton<IAPManager>
         Debug.Log("Purchase failed: " + item.Id);
     }
 
-    void OnPurchasedComple(string purchaseId, string receipt)
+    void OnPurchasedComplete(string purchaseId, string receipt)
     {
 
         Debug.Log("OnPurchasedComple:" + purchaseId + " receipt:" + receipt);
@@ -106,8 +106,8 @@ public class IAPManager : Singleton<IAPManager>
         }
 
         Debug.Log("OnPurchasedComple-1");
-        string storeItemkey = IAPUtil.GetStoreItemKeyByPurchaseId(purchaseId);
-        StoreItem storeItem = IAPUtil.GetStoreItemByKey(storeItemkey, true);
+        string storeItemKey = IAPUtil.GetStoreItemKeyByPurchaseId(purchaseId);
+        StoreItem storeItem = IAPUtil.GetStoreItemByKey(storeItemKey, true);
         if (storeItem == null) {
 
             int oldLifeStars = (int)UserData.LifeStars.Value;
@@ -139,7 +139,7 @@ public class IAPManager : Singleton<IAPManager>
         UserData.SpentIAP.Value = oldSpentIAP + itemPrice;
 
         string uuid = DataUtil.GetUUID();
-        Singleton<PurchaseLogger>.Instance.AddPurchasedItem(uuid, receipt, storeItemkey, itemPrice);
+        Singleton<PurchaseLogger>.Instance.AddPurchasedItem(uuid, receipt, storeItemKey, itemPrice);
         Debug.Log("OnPurchasedComple-22");
 
         if (purchaseId.Equals(STAR_LIFE)) {
@@ -324,19 +324,19 @@ public static class IAPUtil
         int index = storeItems.FindIndex(x => x["key"].Equals(key));
         if (index != -1) {
             Hashtable data = storeItems[index];
-            StoreItem item1 = new StoreItem(data);
-            return item1;
+            StoreItem item = new StoreItem(data);
+            return item;
 
         }
 
         index = storeItems.FindIndex(x => x["promo_key"].Equals(key));
         if (index != -1) {
             Hashtable data = storeItems[index];
-            StoreItem item2 = new StoreItem(data);
-            if (item2 != null) {
-                item2.PromotingValidated = promotingValidated;
+            StoreItem item = new StoreItem(data);
+            if (item != null) {
+                item.PromotingValidated = promotingValidated;
             }
-            return item2;
+            return item;
         }
 
         return null;
@@ -354,7 +354,7 @@ public static class IAPUtil
             return false;
         }
         DateTime now = DateTime.Now;
-        if (storeItem.Promoto.CompareTo(now) < 1) {
+        if (storeItem.PromoTo.CompareTo(now) < 1) {
             return false;
         }
         if (storeItem.PromoFrom.CompareTo(now) > 0) {

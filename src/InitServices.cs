@@ -13,7 +13,7 @@ public class InitServices : Singleton<InitServices>
 
     public void LoadService(bool startService = true)
     {
-        Util.IncreatePlayCountTimes();
+        Util.IncreasePlayCountTimes();
 
         if (NativeUtil.IsNetworkAvaiable())
         {
@@ -22,7 +22,7 @@ public class InitServices : Singleton<InitServices>
                     AdsManager.Instance.Show(false, null);
                 }
 
-            } else if (startService && Util.IsShowRatePromt()) {
+            } else if (startService && Util.IsShowRatePrompt()) {
                 if (Util.GameUrl().Equals(string.Empty)) {
                     return;
                 }

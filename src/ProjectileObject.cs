@@ -86,11 +86,11 @@ public class ProjectileObject : MonoBehaviour {
            
         }
       
-       StartCoroutine("DelayToDeactive");
+       StartCoroutine("DelayToDeactivate");
     }
 
 
-    IEnumerator DelayToDeactive()
+    IEnumerator DelayToDeactivate()
     {
         yield return new WaitForSeconds(1.0f);
         deactivate();
@@ -117,18 +117,18 @@ public class ProjectileObject : MonoBehaviour {
 
         float mag = direction.magnitude;
 
-        float Acos = angle * Mathf.Deg2Rad;
+        float angleRad = angle * Mathf.Deg2Rad;
 
         // Tilts the flat direction up by the launch angle. The angle must stay strictly between 0
         // and 90 degrees, or the tan and sin terms divide by zero.
-        direction.y = mag * Mathf.Tan (Acos);
+        direction.y = mag * Mathf.Tan (angleRad);
         // Shifts the flat distance by the height difference so the arc ends at the target's
         // height.
-        mag += deltaY / Mathf.Tan (Acos);
+        mag += deltaY / Mathf.Tan (angleRad);
         
         // Range formula v = sqrt(d*g/sin 2θ). Example: 45 degrees, 10 units on level ground, g
         // 9.81 gives v ≈ 9.9.
-        float v = Mathf.Sqrt ((mag * Physics.gravity.magnitude) / Mathf.Sin (2*Acos));
+        float v = Mathf.Sqrt ((mag * Physics.gravity.magnitude) / Mathf.Sin (2*angleRad));
 
 
         // Removed only in deactivate, so a second throw before then adds the handler twice.

@@ -35,7 +35,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
         bool installedReferralChecked = ExtendedPlayerPrefs.GetInt("referral_checked", 0) != 0;
         if (!installedReferralChecked)
         {
-            StartCoroutine("IeCheckInstalledRererral");
+            StartCoroutine("IeCheckInstalledReferral");
         }
     }
 
@@ -43,7 +43,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
     /// Waits for network and the first settings sync, at most 12 tries: 5 waits of 10 s, then 60 s,
     /// at most about 7 minutes; after the last try it sends regardless.
     /// </summary>
-    IEnumerator IeCheckInstalledRererral()
+    IEnumerator IeCheckInstalledReferral()
     {
         int count = 0;
         while (count < 12)
@@ -75,7 +75,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
                 uuid = userData[UserData.UUID.Key].ToString();
             }
         }
-        DataAPI.GetInstalledReferreal(this, uuid);
+        DataAPI.GetInstalledReferral(this, uuid);
     }
 
     private void CheckReceiveReferral()
@@ -149,8 +149,8 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
 
     private void CopyLink()
     {
-        string refferalLink = Util.GetReferralLink();
-        NativeUtil.CopyToCLipboard(refferalLink);
+        string referralLink = Util.GetReferralLink();
+        NativeUtil.CopyToCLipboard(referralLink);
     }
 
     private void ShareLink()

@@ -66,7 +66,7 @@ public class SettingSynchronizer : Singleton<SettingSynchronizer>, DataAPI.DataL
     private void OnSettingsUpdateComplete()
     {
         ExtendedPlayerPrefs.SetInt("setting_last_sync_time", Util.GetCurrentSecondTime());
-        ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.SETTNG_FIRST_TIME_SYNCED, 1);
+        ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.SETTING_FIRST_TIME_SYNCED, 1);
     }
 
     private void OnAPISettingsUpdateComplete()

@@ -59,7 +59,7 @@ public static class Settings
     
 
     public static DataField VideoAdsBonus = new DataField("video_ads_bonus", 50, false);
-	public static DataField FinshLevelBonus = new DataField("finish_level_bonus", 5, false);
+	public static DataField FinishLevelBonus = new DataField("finish_level_bonus", 5, false);
 	
 	//Referral bonus (coins) for both player and referrer.
 	public static DataField ReferralBonus = new DataField("referral_bonus", 100, false);
@@ -93,7 +93,7 @@ public static class Settings
 	public static DataField ShareTexts = new DataField("share_texts", "Play with me!|What a cool games!", false);
 
     //More game URLs
-    public static DataField AndroidMoregameUrl = new DataField("android_moregames_url", "https://play.google.com/store/apps/developer?id=ExampleStudio", false);
+    public static DataField AndroidMoreGameUrl = new DataField("android_moregames_url", "https://play.google.com/store/apps/developer?id=ExampleStudio", false);
     
     public static DataField iOSMoreGameUrl = new DataField("ios_moregames_url", "https://itunes.apple.com/artist/example-studio/id000000000", false);
     
@@ -124,7 +124,7 @@ public static class Settings
     public static DataField[] GameSettingFields = new DataField[] { ForceAppUpdate, ForceFBLogin, 
                                                                     PrioMopub, PrioUnityAds, PrioAdColony, PrioVungle, PrioSuperSonicads, VideoAdsAlgo, SyncSettingsInterval, SyncDataInterval, ShowVideoadsInterval, ShowRatingInterval, MinVersion, WrongVersions, NoDataSyncVersions,
                                                                         LandingPageUrl, FBUrl, AndroidProUrl, IOSProUrl, AmazonProUrl, AndroidUrl, IOSUrl, AmazonUrl,
-                                                                    VideoAdsBonus, FinshLevelBonus, ReferralBonus, CheckReferralInterval, UnlockLevelCoins, CoinRate, ShareTexts, ShareUrls, AndroidMoregameUrl,iOSMoreGameUrl, AmazonMoreGameUrl,
+                                                                    VideoAdsBonus, FinishLevelBonus, ReferralBonus, CheckReferralInterval, UnlockLevelCoins, CoinRate, ShareTexts, ShareUrls, AndroidMoreGameUrl,iOSMoreGameUrl, AmazonMoreGameUrl,
                                                                     FakeRate, FlySpeed, FlySpeedOffset, ExplosionCost, ShieldCost, CoinMagnetCost, DoubleCoinCost, SpeedIncreaseCost, GiftCost,
                                                                     DebugFields};
 	

@@ -57,14 +57,14 @@ public class SocialController : Singleton<SocialController>
         //Get screen height, width
         int width = Screen.width;
         int height = Screen.height;
-        int scaledWidht = height * 9 / 16;
-        int paddingLeft = (width - scaledWidht) / 2;
+        int scaledWidth = height * 9 / 16;
+        int paddingLeft = (width - scaledWidth) / 2;
         if (paddingLeft < 0) {
             paddingLeft = 0;
-            scaledWidht = width;
+            scaledWidth = width;
         }
-        screenShot = new Texture2D(scaledWidht, height, TextureFormat.RGB24, false);
-        screenShot.ReadPixels(new Rect(paddingLeft, 0, scaledWidht, height), 0, 0);
+        screenShot = new Texture2D(scaledWidth, height, TextureFormat.RGB24, false);
+        screenShot.ReadPixels(new Rect(paddingLeft, 0, scaledWidth, height), 0, 0);
         screenShot.Apply();
         byte[] bytes = screenShot.EncodeToPNG();
         Destroy(screenShot);

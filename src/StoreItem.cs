@@ -17,7 +17,7 @@ public class StoreItem
     private DataField _PromoQuantity = new DataField("promo_quantity", 0, true); 
     private DataField _PromoStatus = new DataField("promo_status", false, true); 
     private DataField _PromoFrom = new DataField("promo_from", string.Empty, true); 
-    private DataField _Promoto = new DataField("promo_to", string.Empty, true); 
+    private DataField _PromoTo = new DataField("promo_to", string.Empty, true); 
     private DataField _Quantity = new DataField("quantity", 0, true); 
     private DataField _ResourceURI = new DataField("resource_uri", string.Empty, true); 
     private DataField _Unit = new DataField("unit", string.Empty, true);
@@ -49,7 +49,7 @@ public class StoreItem
         _PromoPrice.Value = promoPrice;
         _PromoQuantity.Value = proQuantity;
         _PromoStatus.Value = true;
-        _Promoto.Value = DateTime.MinValue;
+        _PromoTo.Value = DateTime.MinValue;
         _Quantity.Value = quantity;
         _ResourceURI.Value = string.Empty;
         _Unit.Value = string.Empty;
@@ -83,7 +83,7 @@ public class StoreItem
 
     #endregion
 
-    #region Gettets
+    #region Getters
 
     public bool IncludeRemoveAds { 
         set {
@@ -184,11 +184,11 @@ public class StoreItem
         }
     }
 
-    public DateTime Promoto { 
+    public DateTime PromoTo { 
         set {
         }
         get {
-            string value = _Promoto.Value.ToString();
+            string value = _PromoTo.Value.ToString();
             DateTime date = DateTime.MinValue;
             DateTime.TryParse(value, out date);
             return date;
@@ -240,7 +240,7 @@ public class StoreItem
 
     public override string ToString() {
         return string.Format(
-            "[StoreItem: IncludeRemoveAds={0}, IsActive={1}, IsTop={2}, Key={3}, Name={4}, Price={5}, PromoKey={6}, PromoPrice={7}, PromoQuantity={8}, PromoStatus={9}, Consumable={10}, PromoFrom={11}, Promoto={12}, Quantity={13}, ResourceURI={14}, Unit={15}, Type={16}, PromotingValidated={17}]", 
+            "[StoreItem: IncludeRemoveAds={0}, IsActive={1}, IsTop={2}, Key={3}, Name={4}, Price={5}, PromoKey={6}, PromoPrice={7}, PromoQuantity={8}, PromoStatus={9}, Consumable={10}, PromoFrom={11}, PromoTo={12}, Quantity={13}, ResourceURI={14}, Unit={15}, Type={16}, PromotingValidated={17}]", 
             IncludeRemoveAds, 
             IsActive, 
             IsTop, 
@@ -253,7 +253,7 @@ public class StoreItem
             PromoStatus, 
             Consumable, 
             PromoFrom, 
-            Promoto, 
+            PromoTo, 
             Quantity, 
             ResourceURI, 
             Unit, 
@@ -307,7 +307,7 @@ public class StoreItem
                 _PromoQuantity, 
                 _PromoStatus,
                 _PromoFrom,
-                _Promoto, 
+                _PromoTo, 
                 _Quantity, 
                 _ResourceURI, 
                 _Unit,

@@ -89,8 +89,8 @@ public class StoreItemListener : MonoBehaviour
                     // purchase.
                     if (key.Contains("coin_pack_"))
                     {
-                        string purchaseIapiD = IAPUtil.GetPurchaseItemIdByKey(key);
-                        IAPManager.Instance.Purchase(purchaseIapiD);
+                        string purchaseId = IAPUtil.GetPurchaseItemIdByKey(key);
+                        IAPManager.Instance.Purchase(purchaseId);
                     }
                     else
                     {

@@ -82,24 +82,24 @@ public class StoreItemManager : Singleton<StoreItemManager> {
 
             dfLabel name = obj.transform.Find("LabelName").GetComponent<dfLabel>();
             dfLabel key = obj.transform.Find("LabelKey").GetComponent<dfLabel>();
-            dfLabel quamtity = obj.transform.Find("Label1").GetComponent<dfLabel>();
+            dfLabel quantity = obj.transform.Find("Label1").GetComponent<dfLabel>();
             dfLabel promo = obj.transform.Find("Label2").GetComponent<dfLabel>();
             dfLabel price = obj.transform.Find("Buy").Find("LabelPrice").GetComponent<dfLabel>();
             dfSprite gray = obj.transform.Find("Label1").Find("Line").GetComponent<dfSprite>();
 
             if (item.PromotingValidated) {
                 name.Text = item.Name;
-                quamtity.Text = item.Quantity.ToString();
+                quantity.Text = item.Quantity.ToString();
 
                 promo.Text = item.PromoQuantity.ToString();
                 price.Text = item.Price.ToString();
                 // The strike line is as wide as the quantity label and 2 tall.
-                gray.Size = new Vector2 (quamtity.Size.x, 2);
+                gray.Size = new Vector2 (quantity.Size.x, 2);
 
                 key.Text = item.PromoKey;
             } else {
                 name.Text = item.Name;
-                quamtity.Text = item.Quantity.ToString();              
+                quantity.Text = item.Quantity.ToString();              
                 price.Text = item.Price.ToString();
 
                 promo.IsVisible = false;

@@ -18,10 +18,10 @@ public static class Strings
         // Throws if the file has no /Resources/language node.
         if (xmlResource == null || (xmlResource.SelectSingleNode("/Resources/language").InnerXml.Equals(lang) == false))
         {
-            string s3 = string.Format("XML/values-{0}", lang);
-            TextAsset t = Resources.Load(s3) as TextAsset;
+            string path = string.Format("XML/values-{0}", lang);
+            TextAsset asset = Resources.Load(path) as TextAsset;
             // Throws if no resource exists for the selected language.
-            string textXML = t.text;
+            string textXML = asset.text;
             xmlResource = new XmlDocument();
             xmlResource.LoadXml(textXML);  
         }

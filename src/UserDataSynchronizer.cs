@@ -76,11 +76,11 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
         }
     }
 
-    void UpdateData(bool forceUdpate = false)
+    void UpdateData(bool forceUpdate = false)
     {
 
         // The periodic gate keyed "user_data_sync" is skipped when an update is forced.
-        if (forceUdpate || DataUtil.CanSync("user_data_sync"))
+        if (forceUpdate || DataUtil.CanSync("user_data_sync"))
         {
             Debug.Log("-----syn db-----");
             System.Collections.Hashtable user = DataUtil.GetUser();
@@ -139,9 +139,9 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
     /// </summary>
     void CheckAuthenticationStatus()
     {
-        string tempGamerid = string.Empty;
+        string gamerId = string.Empty;
 
-        tempGamerid = UserData.AndroidGamerId.Value.ToString();
+        gamerId = UserData.AndroidGamerId.Value.ToString();
 
         string lastAsk = "last_check_account_time";
 
@@ -154,19 +154,19 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
        
         // An empty stored id means no account has been linked yet, so there is no conflict to
         // report.
-        if (!tempGamerid.Equals(string.Empty) && !tempGamerid.Equals(Social.localUser.id))
+        if (!gamerId.Equals(string.Empty) && !gamerId.Equals(Social.localUser.id))
         {
             int current = Util.GetCurrentSecondTime();
             // Defaults to now on the first check, so the first mismatch gives current - last = 0
             // and is suppressed; the toast only appears on a later check.
             int last = ExtendedPlayerPrefs.GetInt(lastAsk, Util.GetCurrentSecondTime());
-            int beNewVal = 60;
+            int minInterval = 60;
             // The timestamp is written before the throttle test, so every check resets the window.
             // Example: checks at t=0, 30 and 80 give gaps of 30 and 50, so no toast appears, even
             // though 80 seconds have passed since the first check.
             ExtendedPlayerPrefs.SetInt(lastAsk, current);
 
-            if (current - last < beNewVal)
+            if (current - last < minInterval)
             {
                 return;
             }
@@ -201,28 +201,28 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
                 return;
             }
 
-            bool test = false;
+            bool decoded = false;
 
             // The flag passed by ref is true only when the decode succeeded; it is checked on the
             // next line.
-            System.Collections.Hashtable JSON_Data = (System.Collections.Hashtable)JSON.JsonDecode(data.ToString(), ref test);
+            System.Collections.Hashtable jsonData = (System.Collections.Hashtable)JSON.JsonDecode(data.ToString(), ref decoded);
 
-            if (!test)
+            if (!decoded)
             {
                 return;
             }
 
-            if (JSON_Data.ContainsKey("case"))
+            if (jsonData.ContainsKey("case"))
             {
-                int ms = -1;
-                bool get_ms = Int32.TryParse(JSON_Data["case"].ToString(), out ms);
+                int useCase = -1;
+                bool parsed = Int32.TryParse(jsonData["case"].ToString(), out useCase);
 
-                if (!get_ms)
+                if (!parsed)
                 {
                     return;
                 }
 
-                Debug.Log("ms-case:" + ms);
+                Debug.Log("ms-case:" + useCase);
 
                 string key = string.Empty;
 
@@ -240,7 +240,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                 int score = 0;
 
-                switch (ms)
+                switch (useCase)
                 {
                     case 1:
                         SyncDataComplete(true);
@@ -268,7 +268,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
                         //USE CASE 4: this user_data same iOS game_center/android account/Facebook account, But lost(or change device) or new start new game
                         //=> User choose and synchronize data: login account(iOS)
 
-                        if (!JSON_Data.ContainsKey(UserData.UUID.Key))
+                        if (!jsonData.ContainsKey(UserData.UUID.Key))
                         {
                             return;
                         }
@@ -279,9 +279,9 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                         // Expects the server to send a nickname and a level with the UUID. If
                         // either is missing, the cast or int.Parse throws.
-                        nickname = (string)JSON_Data[UserData.UserName.Key];
+                        nickname = (string)jsonData[UserData.UserName.Key];
 
-                        level = int.Parse(JSON_Data[UserData.Level.Key].ToString());
+                        level = int.Parse(jsonData[UserData.Level.Key].ToString());
 
                         if (!nickname.Trim().Equals(string.Empty))
                         {
@@ -300,14 +300,14 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                         // Kept for whichever dialog button the player taps; the callbacks arrive
                         // later by name on this GameObject.
-                        this.serverData = JSON_Data;
+                        this.serverData = jsonData;
 
                         // A server-side force flag skips the dialog and applies the server data
                         // right away.
-                        if (JSON_Data.ContainsKey(UserData.ForceUpdate.Key))
+                        if (jsonData.ContainsKey(UserData.ForceUpdate.Key))
                         {
                             bool force = false;
-                            bool.TryParse(JSON_Data[UserData.ForceUpdate.Key].ToString(), out force);
+                            bool.TryParse(jsonData[UserData.ForceUpdate.Key].ToString(), out force);
                             if (force)
                             {
                                 SyncDataFromServer();
@@ -335,7 +335,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                         title = Strings.Get(Strings.Key.TITLE_CONFIRM_LOGIN_USE_CASE6);
 
-                        string confirm1 = Strings.Get(Strings.Key.MSG_CONFIRM_LOGIN_USE_CASE6);
+                        string msgConfirmLogin6 = Strings.Get(Strings.Key.MSG_CONFIRM_LOGIN_USE_CASE6);
 
                         if (!UserData.UserName.Value.ToString().Trim().Equals(string.Empty))
                         {
@@ -346,12 +346,12 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
                             userPath = "level " + UserData.Level.Value.ToString();
                         }
 
-                        confirm1 = string.Format(confirm1, nickname, userPath);
+                        msgConfirmLogin6 = string.Format(msgConfirmLogin6, nickname, userPath);
 
-                        string bt1 = "Reset it";
+                        string buttonReset = "Reset it";
                         string buttonUserData = "Reuse old data";
                         //delete data and set as new game
-                        NativeUtil.ShowDialog(title, confirm1, buttonUserData, bt1, "Cancel", "Logout", this.name);
+                        NativeUtil.ShowDialog(title, msgConfirmLogin6, buttonUserData, buttonReset, "Cancel", "Logout", this.name);
 
                         break;
 
@@ -361,7 +361,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
                         break;
                     //USE CASE 8: User login the same Google account on Google Android another device and that device played with previous device
                     case 8:
-                        if (!JSON_Data.ContainsKey(UserData.UUID.Key))
+                        if (!jsonData.ContainsKey(UserData.UUID.Key))
                         {
                             return;
                         }
@@ -373,9 +373,9 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                         string msgConfirmLogin = Strings.Get(Strings.Key.MSG_CONFIRM_LOGIN_USE_CASE8);
 
-                        nickname = (string)JSON_Data[UserData.UserName.Key];
+                        nickname = (string)jsonData[UserData.UserName.Key];
 
-                        level = int.Parse(JSON_Data[UserData.Level.Key].ToString());
+                        level = int.Parse(jsonData[UserData.Level.Key].ToString());
 
                         if (!nickname.Trim().Equals(string.Empty))
                         {
@@ -388,12 +388,12 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                         msgConfirmLogin = string.Format(msgConfirmLogin, userPath);
 
-                        string t_msgConfirmLogin = Strings.Get(Strings.Key.TITLE_CONFIRM_LOGIN_USE_CASE8);
+                        string titleConfirmLogin = Strings.Get(Strings.Key.TITLE_CONFIRM_LOGIN_USE_CASE8);
 
-                        this.serverData = JSON_Data;                    
+                        this.serverData = jsonData;                    
 
                         // Cancel leaves local data as it is; OK replaces it with the server copy.
-                        NativeUtil.ShowDialog(t_msgConfirmLogin, msgConfirmLogin, buttonCancel, buttonOk, "Cancel", "SyncDataFromServer", this.name);
+                        NativeUtil.ShowDialog(titleConfirmLogin, msgConfirmLogin, buttonCancel, buttonOk, "Cancel", "SyncDataFromServer", this.name);
 
                         break;
                 }

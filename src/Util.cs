@@ -32,8 +32,8 @@ public class Util
 	{
 		// The shorter screen side decides, so portrait and landscape give the same answer. A
 		// 1080x1920 screen has 1080 >= 921.6 and counts as HD.
-		float ratio = (float)Mathf.Min (Screen.width, Screen.height); 
-		if (ratio >= 921.6f) {
+		float shortSide = (float)Mathf.Min (Screen.width, Screen.height); 
+		if (shortSide >= 921.6f) {
 			return true;
 		} else {
 			return false;
@@ -89,11 +89,11 @@ public class Util
 	public static bool NewUpdateAvailable()
 	{
 		string currentVersion = GetAppVersion ();
-		string stableVerion = Settings.MinVersion.Value.ToString();
-		Debug.Log ("stableVerion" + stableVerion);
+		string stableVersion = Settings.MinVersion.Value.ToString();
+		Debug.Log ("stableVersion" + stableVersion);
 		Debug.Log ("currentVersion" + currentVersion);
 		// A version below the configured minimum forces an update before the blacklist is checked.
-		if (CheckNewVersion (currentVersion, stableVerion))
+		if (CheckNewVersion (currentVersion, stableVersion))
 			return true;
 		List<string> listWrong = ListWrongVersion ();
 		if (listWrong != null && listWrong.Count > 0) {
@@ -164,13 +164,13 @@ public class Util
 	/// <summary>
 	/// Increases the play count times.
 	/// </summary>
-	public static void IncreatePlayCountTimes()
+	public static void IncreasePlayCountTimes()
 	{
 		int _playTime = (int)UserData.PlayTimeCount.Value;
 		UserData.PlayTimeCount.Value = _playTime + 1;
 	}
 
-	public static void IncreatePlaySpendTime(int spendTime)
+	public static void IncreasePlaySpendTime(int spendTime)
 	{
 		int _spent = (int)UserData.PlayTimeSpend.Value;
 		UserData.PlayTimeSpend.Value = _spent + spendTime;
@@ -180,16 +180,16 @@ public class Util
 	/// Determines whether this instance is show rate promt. Load
 	/// </summary>
 	/// <returns><c>true</c> if this instance is show rate promt; otherwise, <c>false</c>.</returns>
-	public static bool IsShowRatePromt()
+	public static bool IsShowRatePrompt()
 	{
 		Debug.Log ("--------Rate:" + UniRate.Instance.ratedThisVersion);
 		if (UniRate.Instance.ratedThisVersion) return false;
-		int counTimes = (int)UserData.PlayTimeCount.Value;
+		int countTimes = (int)UserData.PlayTimeCount.Value;
 		int showLimitTimes = (int)Settings.ShowRatingInterval.Value;
 		// A count of zero is excluded because 0 % n is 0. With an interval of 5, plays 5, 10 and
 		// 15 trigger the prompt. An interval of 0 throws DivideByZeroException.
-		if (counTimes > 0) {
-			if (counTimes % showLimitTimes == 0) return true;
+		if (countTimes > 0) {
+			if (countTimes % showLimitTimes == 0) return true;
 		}
 		return false;
 	}
@@ -216,7 +216,7 @@ public class Util
 	{
 		Debug.Log("OpenMoreGame");
 		string iosMoreGameUrl = Settings.iOSMoreGameUrl.Value.ToString ();
-		string androidMoreGameUrl = Settings.AndroidMoregameUrl.Value.ToString ();
+		string androidMoreGameUrl = Settings.AndroidMoreGameUrl.Value.ToString ();
 		UniRatePlugin.OpenAndroidRatePage (androidMoreGameUrl);
 	}
 
@@ -250,15 +250,15 @@ public class Util
 		string signs = "áàảãạâấầẩẫậăắằẳẵặđéèẻẽẹêếềểễệíìỉĩịóòỏõọôốồổỗộơớờởỡợúùủũụưứừửữựýỳỷỹỵÁÀẢÃẠÂẤẦẨẪẬĂẮẰẲẴẶĐÉÈẺẼẸÊẾỀỂỄỆÍÌỈĨỊÓÒỎÕỌÔỐỒỔỖỘƠỚỜỞỠỢÚÙỦŨỤƯỨỪỬỮỰÝỲỶỸỴ";
 		string strAfter = "aaaaaaaaaaaaaaaaadeeeeeeeeeeeiiiiiooooooooooooooooouuuuuuuuuuuyyyyyAAAAAAAAAAAAAAAAADEEEEEEEEEEEIIIIIOOOOOOOOOOOOOOOOOUUUUUUUUUUUYYYYY";
 		int pos = -1;
-		char[] amount = signs.ToCharArray ();
+		char[] signChars = signs.ToCharArray ();
 
 		// Each pass replaces every occurrence of one accented character, so the loop runs at most
 		// once per distinct accented character. The two strings must stay aligned index for index
 		// with equal length.
-		while ((pos = text.IndexOfAny(amount)) != -1) {
-			int pMau = signs.IndexOf(text[pos]); 
+		while ((pos = text.IndexOfAny(signChars)) != -1) {
+			int index = signs.IndexOf(text[pos]); 
 		
-			text = text.Replace(text[pos], strAfter[pMau]);
+			text = text.Replace(text[pos], strAfter[index]);
 		}
 		return text;
 	}	
@@ -315,10 +315,10 @@ public class Util
 
 
 
-	public static void DestroyAllTransformChildren(Transform _param){
+	public static void DestroyAllTransformChildren(Transform parent){
 		// Destroy is deferred to the end of the frame, so the children are still present while
 		// this loop runs.
-		foreach (Transform child in _param) {
+		foreach (Transform child in parent) {
 			UnityEngine.Object.Destroy(child.gameObject);
 		}
 	}

@@ -27,7 +27,7 @@ public static class Vars {
 		public const string LIST_DOWNLOADING_IMAGE = "list_downloading_image";
 		public const string SETTING_LAST_SYNC_TIME = "setting_last_sync_time";
 		public const string API_SETTING_LAST_SYNC_TIME = "api_setting_last_sync_time";
-		public const string SETTNG_FIRST_TIME_SYNCED = "settings_fist_time_synced";
+		public const string SETTING_FIRST_TIME_SYNCED = "settings_fist_time_synced";
 		public const string CHECK_REFERRAL_LAST_TIME = "check_referral_last_time";
 		public const string VIDEO_ADS_WILL_PLAY = "video_ads_will_play";
 		public const string VIDEO_ADS_ALGO = "video_ads_algo";
