@@ -82,18 +82,13 @@ public class IAPManager : Singleton<IAPManager>
 
         Debug.Log("OnPurchasedComple:" + purchaseId + " receipt:" + receipt);
 
-        string REMOVE_ADS_PURCHASE_ID =IAPUtil.Constants.REMOVE_ADS_PURCHASE_ID;
-        string DOUBLE_COIN_PURCHASE_ID =IAPUtil.Constants.DOUBLE_COIN_PURCHASE_ID;
-        string DOUBLE_COIN_PROMO_PURCHASE_ID = IAPUtil.Constants.DOUBLE_COIN_PROMO_PURCHASE_ID;
-        string STAR_LIFE = IAPUtil.Constants.STAR_LIFE;
-
-        if (purchaseId.Trim().Equals(REMOVE_ADS_PURCHASE_ID))
+        if (purchaseId.Trim().Equals(IAPUtil.Constants.REMOVE_ADS_PURCHASE_ID))
         {
             UserData.HasRemoveAds.Value = true;
             ExtendedPlayerPrefs.SetInt(purchaseId, 1);
         }
 
-        if (purchaseId.Trim().Equals(DOUBLE_COIN_PURCHASE_ID) || purchaseId.Trim().Equals(DOUBLE_COIN_PROMO_PURCHASE_ID))
+        if (purchaseId.Trim().Equals(IAPUtil.Constants.DOUBLE_COIN_PURCHASE_ID) || purchaseId.Trim().Equals(IAPUtil.Constants.DOUBLE_COIN_PROMO_PURCHASE_ID))
         {
             UserData.HasDoubleCoin.Value = true;
             ExtendedPlayerPrefs.SetInt(purchaseId, 1);
@@ -142,7 +137,7 @@ public class IAPManager : Singleton<IAPManager>
         Singleton<PurchaseLogger>.Instance.AddPurchasedItem(uuid, receipt, storeItemKey, itemPrice);
         Debug.Log("OnPurchasedComple-22");
 
-        if (purchaseId.Equals(STAR_LIFE)) {
+        if (purchaseId.Equals(IAPUtil.Constants.STAR_LIFE)) {
             UserData.LifeStars.Value = (int)UserData.LifeStars.Value + itemQuantity;
         }
 
@@ -324,8 +319,7 @@ public static class IAPUtil
         int index = storeItems.FindIndex(x => x["key"].Equals(key));
         if (index != -1) {
             Hashtable data = storeItems[index];
-            StoreItem item = new StoreItem(data);
-            return item;
+            return new StoreItem(data);
 
         }
 

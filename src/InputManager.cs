@@ -42,7 +42,6 @@ public class InputManager : MonoBehaviour
 				// Scale is restored immediately; the click action runs at once inside the
 				// coroutine, and CanClick is reopened after 0.5 seconds.
 				StartCoroutine(IeDoClick());
-				Vector3 scale = transform.localScale;
 				transform.localScale = new Vector3(1, 1, 1);
 			}
 	}

@@ -49,9 +49,7 @@ public class PurchaseLogger : Singleton<PurchaseLogger>, DataAPI.DataListener
 
             if (success && jsonData2.ContainsKey("transaction-id")) {
                 string transactionId = jsonData2["transaction-id"].ToString().Trim();
-                string prefix = string.Empty;
-				prefix = "android-";
-                transactionId = prefix + transactionId;
+                transactionId = "android-" + transactionId;
 
                 return transactionId;
             }
@@ -62,9 +60,7 @@ public class PurchaseLogger : Singleton<PurchaseLogger>, DataAPI.DataListener
     public string ConvertToJsonFormat(string rawData)
     {
         try {
-			string output = rawData;
-
-            return output;
+            return rawData;
         }catch (Exception) {
             return string.Empty;
         }

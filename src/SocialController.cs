@@ -14,8 +14,7 @@ public class SocialController : Singleton<SocialController>
     string GetRandomText(string text)
     {
         string message = string.Empty;
-        string sentences = text;
-        string[] words = sentences.Split('|');
+        string[] words = text.Split('|');
         int rangeTo = words.Length;
         if (rangeTo > 0)
         {

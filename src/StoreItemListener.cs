@@ -48,7 +48,6 @@ public class StoreItemListener : MonoBehaviour
         if (!isMouseDown)
             return;
         isMouseDown = false;
-        Vector3 temp = transform.localScale;
         transform.localScale = new Vector3(1, 1, 1);
         thisPanel.BackgroundColor = Color.white;
         Vector3 newPos = transform.position;
@@ -117,7 +116,6 @@ public class StoreItemListener : MonoBehaviour
             case "Shield":
             case "MysteryChest":
             case "Explosion":
-                int level = (int)UserData.ExplosionSkills.Value;
                 GameManager.instance.purchaseItemSkill(go.name);
                 break;
             case "IncreaseSpeed":

@@ -64,7 +64,6 @@ public class StoreItemManager : Singleton<StoreItemManager> {
         dfLabelItem = labelItem.GetComponent<dfLabel>();
         // The height is reset to zero because AddComponent grows it by one row per call.
         dfLabelItem.Size = new Vector2(0, 0);
-        Vector3 v = new Vector3(0, 0, 0);
 
         int index = 0;
 
@@ -76,8 +75,7 @@ public class StoreItemManager : Singleton<StoreItemManager> {
                 continue;
             }
 
-            GameObject obj = null;
-            obj = Instantiate(goStoreItem) as GameObject;
+            GameObject obj = Instantiate(goStoreItem) as GameObject;
             AddComponent(obj, index);
 
             dfLabel name = obj.transform.Find("LabelName").GetComponent<dfLabel>();

@@ -139,9 +139,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
     /// </summary>
     void CheckAuthenticationStatus()
     {
-        string gamerId = string.Empty;
-
-        gamerId = UserData.AndroidGamerId.Value.ToString();
+        string gamerId = UserData.AndroidGamerId.Value.ToString();
 
         string lastAsk = "last_check_account_time";
 
@@ -171,11 +169,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
                 return;
             }
 
-            string login = string.Empty;            
-
-            login = "Google";  
-
-            NativeUtil.ToastMessage(string.Format("Sign-In failed! Your {0} account is already associalted with another game account.", login), 1);
+            NativeUtil.ToastMessage("Sign-In failed! Your Google account is already associalted with another game account.", 1);
         }
     }
 
@@ -205,7 +199,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
             // The flag passed by ref is true only when the decode succeeded; it is checked on the
             // next line.
-            System.Collections.Hashtable jsonData = (System.Collections.Hashtable)JSON.JsonDecode(data.ToString(), ref decoded);
+            System.Collections.Hashtable jsonData = (System.Collections.Hashtable)JSON.JsonDecode(data, ref decoded);
 
             if (!decoded)
             {
@@ -232,13 +226,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
 
                 string title = string.Empty;
 
-                string first_name = string.Empty;
-
-                string last_name = string.Empty;
-
                 string userPath;
-
-                int score = 0;
 
                 switch (useCase)
                 {
@@ -366,8 +354,6 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
                             return;
                         }
 
-                        nickname = Social.localUser.userName;
-
                         string buttonOk = Strings.Get(Strings.Key.BUTTON_OK);
                         string buttonCancel = Strings.Get(Strings.Key.BUTTON_CANCEL);
 
@@ -445,8 +431,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
     /// </summary>
     private void SyncDataToServer()
     {
-        string key = string.Empty;
-        key = UserData.AndroidGamerId.Key;
+        string key = UserData.AndroidGamerId.Key;
 
         if (serverData.Contains(key))
         {
@@ -467,9 +452,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
     /// </summary>
     private void SyncDataFromServer()
     {
-        string key = string.Empty;
-
-        key = UserData.AndroidGamerId.Key;
+        string key = UserData.AndroidGamerId.Key;
 
         // A reply with no gamer id counts as a failed update, and local data is left untouched.
         if (serverData.Contains(key))

@@ -32,7 +32,7 @@ public class Util
 	{
 		// The shorter screen side decides, so portrait and landscape give the same answer. A
 		// 1080x1920 screen has 1080 >= 921.6 and counts as HD.
-		float shortSide = (float)Mathf.Min (Screen.width, Screen.height); 
+		float shortSide = Mathf.Min (Screen.width, Screen.height); 
 		if (shortSide >= 921.6f) {
 			return true;
 		} else {
@@ -197,14 +197,11 @@ public class Util
 	///Android app id.
 	public static string GameUrl()
 	{
-		string url = string.Empty;
-		url = (string)Settings.AndroidUrl.Value;
-		return url;
+		return (string)Settings.AndroidUrl.Value;
 	}
 
 	public static void OpenGameOnStore()
 	{
-		string iosAppID = (string)Settings.IOSUrl.Value;
 		string androidAppID = (string)Settings.AndroidUrl.Value;
 
 		if (!androidAppID.Trim ().Equals (string.Empty)) {
@@ -215,14 +212,12 @@ public class Util
 	public static void OpenMoreGame()
 	{
 		Debug.Log("OpenMoreGame");
-		string iosMoreGameUrl = Settings.iOSMoreGameUrl.Value.ToString ();
 		string androidMoreGameUrl = Settings.AndroidMoreGameUrl.Value.ToString ();
 		UniRatePlugin.OpenAndroidRatePage (androidMoreGameUrl);
 	}
 
 	public static void OpenLikeFB()
 	{
-		string fbIOsUrl = (string)Settings.FBUrl.Value;
 		string fbAndroidUrl = (string)Settings.FBUrl.Value;
 		UniRatePlugin.OpenAndroidRatePage(fbAndroidUrl);
 	}
