@@ -32,7 +32,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
     private void CheckInstalledReferral()
     {
         // Once set to nonzero, the installed-referral check never runs again on this device.
-        bool installedReferralChecked = ExtendedPlayerPrefs.GetInt("referral_checked", 0) != 0;
+        bool installedReferralChecked = ExtendedPlayerPrefs.GetInt(Vars.PlayerPref.REFERRAL_CHECKED, 0) != 0;
         if (!installedReferralChecked)
         {
             StartCoroutine("IeCheckInstalledReferral");
@@ -49,7 +49,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
         while (count < 12)
         {
             count++;
-            bool settingsSynced = ExtendedPlayerPrefs.GetInt("settings_fist_time_synced", 0) == 1;
+            bool settingsSynced = ExtendedPlayerPrefs.GetInt(Vars.PlayerPref.SETTING_FIRST_TIME_SYNCED, 0) == 1;
 
             if (NativeUtil.IsNetworkAvaiable() && settingsSynced)
             {
@@ -171,7 +171,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
                 {
                     // Marked as checked on any 200, even if the body is null or fails to parse, so
                     // the reward is never retried.
-                    ExtendedPlayerPrefs.SetInt("referral_checked", 1);
+                    ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.REFERRAL_CHECKED, 1);
                     if (data != null)
                     {
                         bool dataParseSuccess = false;
@@ -195,7 +195,7 @@ public class ReferralController : Singleton<ReferralController>, DataAPI.DataLis
                 else if (status == 404)
                 {
                     // 404 also ends the installed-referral check for good.
-                    ExtendedPlayerPrefs.SetInt("referral_checked", 1);
+                    ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.REFERRAL_CHECKED, 1);
                 }
                 break;
             case DataAPI.ActionType.GetReceiveReferral:

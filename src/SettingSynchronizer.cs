@@ -65,13 +65,13 @@ public class SettingSynchronizer : Singleton<SettingSynchronizer>, DataAPI.DataL
 
     private void OnSettingsUpdateComplete()
     {
-        ExtendedPlayerPrefs.SetInt("setting_last_sync_time", Util.GetCurrentSecondTime());
+        ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.SETTING_LAST_SYNC_TIME, Util.GetCurrentSecondTime());
         ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.SETTING_FIRST_TIME_SYNCED, 1);
     }
 
     private void OnAPISettingsUpdateComplete()
     {
-        ExtendedPlayerPrefs.SetInt("api_setting_last_sync_time", Util.GetCurrentSecondTime());
+        ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.API_SETTING_LAST_SYNC_TIME, Util.GetCurrentSecondTime());
     }
 
     #region DataAPI.DataListener Members...

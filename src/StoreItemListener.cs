@@ -106,11 +106,11 @@ public class StoreItemListener : MonoBehaviour
         switch (go.name)
         {
             case "RemoveAds":
-                productId = "com.brimenex.horseadventure.remove_ads_2";
+                productId = IAPUtil.Constants.REMOVE_ADS_PURCHASE_ID;
                 IAPManager.Instance.Purchase(productId);
                 break;
             case "StarLife":
-                productId = "com.brimenex.horseadventure.star_life_3";
+                productId = IAPUtil.Constants.STAR_LIFE;
                 IAPManager.Instance.Purchase(productId);
                 break;
             case "Shield":

@@ -95,7 +95,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
             DataAPI.UpdateUser(this, user, uuid);
 
             // Clears the flag that Logout sets, once a push has been sent.
-            ExtendedPlayerPrefs.SetInt("force_update_data", 0);
+            ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.FORCE_UPDATE_DATA, 0);
         }
     }
 
@@ -419,7 +419,7 @@ public class UserDataSynchronizer : Singleton<UserDataSynchronizer>, DataAPI.Dat
     {
         PlayerPrefs.DeleteAll();
 
-        ExtendedPlayerPrefs.SetInt("force_update_data", 1);
+        ExtendedPlayerPrefs.SetInt(Vars.PlayerPref.FORCE_UPDATE_DATA, 1);
         Application.LoadLevel(Application.loadedLevel);
 
     }

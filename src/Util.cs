@@ -242,8 +242,8 @@ public class Util
 	/// </summary>
 	public static string ConvertToUnSign(string text)
 	{
-		string signs = "áàảãạâấầẩẫậăắằẳẵặđéèẻẽẹêếềểễệíìỉĩịóòỏõọôốồổỗộơớờởỡợúùủũụưứừửữựýỳỷỹỵÁÀẢÃẠÂẤẦẨẪẬĂẮẰẲẴẶĐÉÈẺẼẸÊẾỀỂỄỆÍÌỈĨỊÓÒỎÕỌÔỐỒỔỖỘƠỚỜỞỠỢÚÙỦŨỤƯỨỪỬỮỰÝỲỶỸỴ";
-		string strAfter = "aaaaaaaaaaaaaaaaadeeeeeeeeeeeiiiiiooooooooooooooooouuuuuuuuuuuyyyyyAAAAAAAAAAAAAAAAADEEEEEEEEEEEIIIIIOOOOOOOOOOOOOOOOOUUUUUUUUUUUYYYYY";
+		string signs = Strings.Constants.UNICODE_FIND_TEXT_PATTERN;
+		string strAfter = Strings.Constants.UNICODE_REPL_TEXT_PATTERN;
 		int pos = -1;
 		char[] signChars = signs.ToCharArray ();
 
