@@ -177,7 +177,7 @@ public class DataAPI
     /// <summary>
     /// Returns null when construction throws; Callback then reports status 500 to the listener.
     /// </summary>
-    private static HTTP.Request GetHttpRequest(string method, string url, Hashtable header		                                           , Hashtable data = null		                                           )
+    private static HTTP.Request GetHttpRequest(string method, string url, Hashtable header, Hashtable data = null)
     {
         lock (syncLock)
         {

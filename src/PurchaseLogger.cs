@@ -40,15 +40,15 @@ public class PurchaseLogger : Singleton<PurchaseLogger>, DataAPI.DataListener
         if (success && jsonData.ContainsKey(key)) {
             string value = Util.Base64Decode(jsonData[key].ToString().Trim());
 
-            string json2 = ConvertToJsonFormat(value);
-            if(json2 == null) {
+            string purchaseInfoJson = ConvertToJsonFormat(value);
+            if(purchaseInfoJson == null) {
                 return null;
             }
             success = false;
-            Hashtable jsonData2 = (Hashtable)JSON.JsonDecode(json2, ref success);
+            Hashtable purchaseInfo = (Hashtable)JSON.JsonDecode(purchaseInfoJson, ref success);
 
-            if (success && jsonData2.ContainsKey("transaction-id")) {
-                string transactionId = jsonData2["transaction-id"].ToString().Trim();
+            if (success && purchaseInfo.ContainsKey("transaction-id")) {
+                string transactionId = purchaseInfo["transaction-id"].ToString().Trim();
                 transactionId = "android-" + transactionId;
 
                 return transactionId;
