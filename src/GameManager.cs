@@ -29,19 +29,13 @@ public class GameManager : MonoBehaviour
         switch (itemName)
         {
             case "Shield":
-                if (spendCoins((int)Settings.ShieldCost.Value))
-                    UserData.ShieldSkills.Value = (int)UserData.ShieldSkills.Value + 1;
+                buy(Settings.ShieldCost, UserData.ShieldSkills);
                 break;
             case "Explosion":
-                if (spendCoins((int)Settings.ExplosionCost.Value))
-                    UserData.ExplosionSkills.Value = (int)UserData.ExplosionSkills.Value + 1;
+                buy(Settings.ExplosionCost, UserData.ExplosionSkills);
                 break;
             case "MysteryChest":
-                if (spendCoins((int)Settings.GiftCost.Value))
-                {
-                    DataField skill = Random.Range(0, 2) == 0 ? UserData.ShieldSkills : UserData.ExplosionSkills;
-                    skill.Value = (int)skill.Value + 1;
-                }
+                buy(Settings.GiftCost, Random.Range(0, 2) == 0 ? UserData.ShieldSkills : UserData.ExplosionSkills);
                 break;
         }
     }
@@ -51,32 +45,30 @@ public class GameManager : MonoBehaviour
         switch (type)
         {
             case PowerUpTypes.SpeedIncrease:
-                if (spendCoins((int)Settings.SpeedIncreaseCost.Value))
-                    UserData.SpeedIncreaseLevel.Value = (int)UserData.SpeedIncreaseLevel.Value + 1;
+                buy(Settings.SpeedIncreaseCost, UserData.SpeedIncreaseLevel);
                 break;
             case PowerUpTypes.DoubleCoin:
-                if (spendCoins((int)Settings.DoubleCoinCost.Value))
-                    UserData.DoubleCoinLevel.Value = (int)UserData.DoubleCoinLevel.Value + 1;
+                buy(Settings.DoubleCoinCost, UserData.DoubleCoinLevel);
                 break;
             case PowerUpTypes.CoinMagnet:
-                if (spendCoins((int)Settings.CoinMagnetCost.Value))
-                    UserData.CoinMagnetLevel.Value = (int)UserData.CoinMagnetLevel.Value + 1;
+                buy(Settings.CoinMagnetCost, UserData.CoinMagnetLevel);
                 break;
         }
     }
 
     /// <summary>
-    /// Takes the cost from the coins; without enough coins nothing changes and the player is told.
+    /// Takes the cost from the coins and adds one to the item; without enough coins nothing
+    /// changes and the player is told.
     /// </summary>
-    bool spendCoins(int cost)
+    void buy(DataField cost, DataField item)
     {
         int coins = (int)UserData.Coins.Value;
-        if (coins < cost)
+        if (coins < (int)cost.Value)
         {
             NativeUtil.ShowDialog(Strings.Get(Strings.Key.TITLE_NOT_ENOUGH_COIN), Strings.Get(Strings.Key.MSG_NOT_ENOUGH_COIN));
-            return false;
+            return;
         }
-        UserData.Coins.Value = coins - cost;
-        return true;
+        UserData.Coins.Value = coins - (int)cost.Value;
+        item.Value = (int)item.Value + 1;
     }
 }
